@@ -696,7 +696,7 @@ namespace ManagementLib
         /// <summary>
         /// Query that soft deletes attribute
         /// </summary>
-        public static string DeleteAttribute = "UPDATE attribute SET Deleted = '1', ModifyDate = @ModifyDate, ModifyUser = @ModifyUser WHERE ID = @AttributeID;";
+        public static string DeleteAttribute = "UPDATE attribute SET Deleted = 1, ModifyDate = @ModifyDate, ModifyUser = @ModifyUser WHERE ID = @AttributeID;";
 
         /// <summary>
         /// Query that selects all categories from the DB

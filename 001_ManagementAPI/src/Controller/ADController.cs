@@ -5,6 +5,7 @@ using ManagementLib.Models;
 using ManagementLib.Services;
 using System;
 using System.Net;
+using System.Net.Http;
 using System.Web.Http;
 
 namespace ManagementAPI.Controller

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Http;
 using System.Security.Claims;
 using System.Web.Http;
 using ManagementLib;

@@ -1,6 +1,4 @@
 using ManagementLib;
-using ManagementLib.Filter.Cancel;
-using ManagementLib.Filter.HashChecker;
 using ManagementLib.Interfaces;
 using ManagementLib.Models;
 using ManagementLib.Services;

@@ -39,7 +39,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.Get(string.Empty, simple);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.Get(string.Empty, simple);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else
@@ -67,7 +67,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.Get(userID, false);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.Get(userID, false);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else
@@ -95,7 +95,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.GetGroups(userID);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.GetGroups(userID);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else
@@ -123,7 +123,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.GetRoles(userID);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.GetRoles(userID);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else
@@ -175,7 +175,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.GetPermissions(claimsID.FindFirst("ID").Value);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.GetPermissions(claimsID.FindFirst("ID").Value);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else
@@ -223,7 +223,7 @@ namespace ManagementAPI.Controller
 
             if (licensedUserCheckResult && Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.Add(userData);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.Add(userData);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else if(!licensedUserCheckResult)
@@ -258,7 +258,7 @@ namespace ManagementAPI.Controller
                 var validatedLicenseForUpdate = Globals.ValidateLicenseRequest("updateUser", userID, userData.NamedUser);
                 if (validatedLicenseForUpdate.Item1)
                 {
-                    (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.Update(userID, userData);
+                    (string msg, object data, HttpStatusCode httpStatus) = _userService.Update(userID, userData);
                     return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
                 }
                 else
@@ -290,7 +290,7 @@ namespace ManagementAPI.Controller
 
             if (Environment.GetEnvironmentVariable("Hash") != null)
             {
-                (string msg, dynamic data, HttpStatusCode httpStatus) = _userService.Delete(userID);
+                (string msg, object data, HttpStatusCode httpStatus) = _userService.Delete(userID);
                 return Request.CreateResponse(httpStatus, APIResponse.GetAPIResponse(msg, data, httpStatus));
             }
             else

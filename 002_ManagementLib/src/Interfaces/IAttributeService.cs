@@ -9,10 +9,10 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface IAttributeService
     {
-        (string, object, HttpStatusCode) Get(string attributeID = "", string categoryID = "", string deleted = "false");
-        (string, object, HttpStatusCode) Add(AttributeModel data);
-        (string, object, HttpStatusCode) Update(string attributeID, AttributeModel data);
-        (string, object, HttpStatusCode) Delete(string attributeID, string userID);
-        (bool, List<string>) ValidateAttributeData(AttributeModel data);
+        (string Message, object Data, HttpStatusCode Code) Get(string attributeID = "", string categoryID = "", string deleted = "false");
+        (string Message, object Data, HttpStatusCode Code) Add(AttributeModel attribute);
+        (string Message, object Data, HttpStatusCode Code) Update(string attributeID, AttributeModel data);
+        (string Message, object Data, HttpStatusCode Code) Delete(string attributeID, string userID);
+        (bool Invalid, List<string> NotValid) ValidateAttributeData(AttributeModel data);
     }
 }

@@ -9,14 +9,14 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface ICategoryGroupService
     {
-        (string, object, HttpStatusCode) GetAll(string deleted = "false");
-        (string, object, HttpStatusCode) Add(CategoryGroupModelSimple cGroupData);
-        (string, object, HttpStatusCode) AddCategory(string cGroupID, string categoryID);
-        (string, object, HttpStatusCode) Update(CategoryGroupModelSimple cGroupData);
-        (string, object, HttpStatusCode) UpdateOrder(string cGroupID, string categoryID, int order);
-        (string, object, HttpStatusCode) Delete(string cGroupID);
-        (string, object, HttpStatusCode) Export(List<CGExport> data);
-        (string, object, HttpStatusCode) Import(List<CGExport> data, string userID);
+        (string Message, object Data, HttpStatusCode Code) GetAll(string deleted = "false");
+        (string Message, object Data, HttpStatusCode Code) Add(CategoryGroupModelSimple cGroupData);
+        (string Message, object Data, HttpStatusCode Code) AddCategory(string cGroupID, string categoryID);
+        (string Message, object Data, HttpStatusCode Code) Update(CategoryGroupModelSimple cGroupData);
+        (string Message, object Data, HttpStatusCode Code) UpdateOrder(string cGroupID, string categoryID, int order);
+        (string Message, object Data, HttpStatusCode Code) Delete(string cGroupID);
+        (string Message, object Data, HttpStatusCode Code) Export(List<CGExport> data);
+        (string Message, object Data, HttpStatusCode Code) Import(List<CGExport> data, string userID);
 
         /// <summary>
         /// With next true gives the order number for a newly appended category; otherwise the

@@ -9,13 +9,13 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface ICategoryService
     {
-        (string, object, HttpStatusCode) Get(string categoryID = "", string cgID = "", string deleted = "false");
-        (string, object, HttpStatusCode) GetByRole(string roleID);
+        (string Message, object Data, HttpStatusCode Code) Get(string categoryID = "", string cgID = "", string deleted = "false");
+        (string Message, object Data, HttpStatusCode Code) GetByRole(string roleID);
         int CountCategories();
-        (string, object, HttpStatusCode) Add(string categoryGroupID, CategoryModel data);
-        (string, object, HttpStatusCode) Copy(string categoryGroupID, CopyCategoryModel data, string userID);
-        (string, object, HttpStatusCode) Update(string categoryID, CategoryModel data);
-        (string, object, HttpStatusCode) Delete(string categoryID, string userID, bool permanent = false);
-        (bool, List<string>) ValidateCategoryData(CategoryModel data);
+        (string Message, object Data, HttpStatusCode Code) Add(string categoryGroupID, CategoryModel data);
+        (string Message, object Data, HttpStatusCode Code) Copy(string categoryGroupID, CopyCategoryModel data, string userID);
+        (string Message, object Data, HttpStatusCode Code) Update(string categoryID, CategoryModel data);
+        (string Message, object Data, HttpStatusCode Code) Delete(string categoryID, string userID, bool permanent = false);
+        (bool Invalid, List<string> NotValid) ValidateCategoryData(CategoryModel data);
     }
 }

@@ -8,8 +8,8 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface IDynPermissionsService
     {
-        (string, object, HttpStatusCode) Get(string type);
-        (string, object, HttpStatusCode) Save(DynPermTemplate data, string action);
-        (string, object, HttpStatusCode) Delete(string ID);
+        (string Message, object Data, HttpStatusCode Code) Get(string type);
+        (string Message, object Data, HttpStatusCode Code) Save(DynPermTemplate data, string action);
+        (string Message, object Data, HttpStatusCode Code) Delete(string ID);
     }
 }

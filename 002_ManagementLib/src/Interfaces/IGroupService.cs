@@ -9,11 +9,11 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface IGroupService
     {
-        (string, object, HttpStatusCode) Get(string groupID = "");
-        (string, object, HttpStatusCode) GetRoleIDs(string groupID);
-        (string, object, HttpStatusCode) Add(GroupModel data);
-        (string, object, HttpStatusCode) Update(string groupID, GroupModel data);
-        (string, object, HttpStatusCode) Delete(string groupID);
-        (bool, List<string>) ValidateGroupData(GroupModel data);
+        (string Message, object ResultData, HttpStatusCode Code) Get(string groupID = "");
+        (string Message, object ResultData, HttpStatusCode Code) GetRoleIDs(string groupID);
+        (string Message, object ResultData, HttpStatusCode Code) Add(GroupModel data);
+        (string Message, object ResultData, HttpStatusCode Code) Update(string groupID, GroupModel data);
+        (string Message, object ResultData, HttpStatusCode Code) Delete(string groupID);
+        (bool Success, List<string> param) ValidateGroupData(GroupModel data);
     }
 }

@@ -8,9 +8,9 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface IInternalService
     {
-        (string, object, HttpStatusCode) LogoUpload(LogoModel data);
-        (string, object, HttpStatusCode) LogoDelete();
-        (string, HttpStatusCode) SetSessionTimeout(int value);
+        (string Message, object ResultData, HttpStatusCode Code) LogoUpload(LogoModel data);
+        (string Message, object ResultData, HttpStatusCode Code) LogoDelete();
+        (string Message, HttpStatusCode Code) SetSessionTimeout(int value);
         int GetSessionTimeout();
     }
 }

@@ -9,7 +9,7 @@ namespace ManagementLib.Interfaces
         /// Prepares licence state before Get or Add are used.
         /// </summary>
         void Init();
-        (string, object, HttpStatusCode) Get();
-        (string, object, HttpStatusCode) Add(LicenseUpload LicenseData);
+        (string Message, object ResultData, HttpStatusCode Code) Get();
+        (string Message, object ResultData, HttpStatusCode Code) Add(LicenseUpload LicenseData);
     }
 }

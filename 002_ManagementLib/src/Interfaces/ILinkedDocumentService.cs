@@ -8,8 +8,8 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface ILinkedDocumentService
     {
-        (string, object, HttpStatusCode) Get();
-        (string, object, HttpStatusCode) Save(LDTemplate data, string action);
-        (string, object, HttpStatusCode) Delete(string ID);
+        (string Message, object Data, HttpStatusCode Code) Get();
+        (string Message, object Data, HttpStatusCode Code) Save(LDTemplate data, string action);
+        (string Message, object Data, HttpStatusCode Code) Delete(string ID);
     }
 }

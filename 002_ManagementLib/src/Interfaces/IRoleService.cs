@@ -9,11 +9,11 @@ namespace ManagementLib.Interfaces
     /// </summary>
     public interface IRoleService
     {
-        (string, object, HttpStatusCode) Get(string roleID = "");
-        (string, object, HttpStatusCode) GetCategoryIDs(string roleID);
-        (string, object, HttpStatusCode) Add(RoleModel data);
-        (string, object, HttpStatusCode) Update(string roleID, RoleModel data);
-        (string, object, HttpStatusCode) Delete(string roleID);
-        (bool, List<string>) ValidateRoleData(RoleModel roleData);
+        (string message, object model, HttpStatusCode statusCode) Get(string roleID = "");
+        (string message, object model, HttpStatusCode statusCode) GetCategoryIDs(string roleID);
+        (string message, object model, HttpStatusCode statusCode) Add(RoleModel data);
+        (string message, object model, HttpStatusCode statusCode) Update(string roleID, RoleModel data);
+        (string message, object model, HttpStatusCode statusCode) Delete(string roleID);
+        (bool someInputWrong, List<string> wrongInputs) ValidateRoleData(RoleModel roleData);
     }
 }

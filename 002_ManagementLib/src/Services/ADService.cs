@@ -346,7 +346,7 @@ namespace ManagementLib.Services
         {
             try
             {
-                return !Convert.ToBoolean((int)directoryEntry.Properties["userAccountControl"].Value & 0x0002);
+                return !Convert.ToBoolean(Convert.ToInt32(directoryEntry.Properties["userAccountControl"].Value) & 0x0002);
             }
             catch (Exception)
             {

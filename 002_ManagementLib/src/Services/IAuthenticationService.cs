@@ -4,6 +4,6 @@ namespace ManagementLib.Services
 {
     public interface IAuthenticationService
     {
-        (UserAPIModel, bool) PerformLogin(string loginname, string password, bool isSystem = false);
+        (UserAPIModel? user, bool success) PerformLogin(string loginname, string password, bool isSystem = false);
     }
 }

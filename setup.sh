@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Installs what the program and its tests need (Mono, MariaDB, OpenLDAP) from Debian's packages,
+# starts MariaDB with the account the tests use, and starts the directory stand-in.
+set -euo pipefail
+cd "$(dirname "$0")"
+export DEBIAN_FRONTEND=noninteractive
+if ! command -v mono >/dev/null || ! command -v mysqld_safe >/dev/null || ! command -v slapd >/dev/null; then
+  apt-get update -qq
+  apt-get install -y -qq mono-complete mariadb-server slapd ldap-utils >/dev/null
+fi
+if ! mysqladmin ping >/dev/null 2>&1; then
+  mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
+  (mysqld_safe >/dev/null 2>&1 &)
+  for _ in $(seq 60); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
+fi
+mysql -e "CREATE USER IF NOT EXISTS 'backend'@'127.0.0.1' IDENTIFIED BY 'backend';
+          CREATE USER IF NOT EXISTS 'backend'@'localhost' IDENTIFIED BY 'backend';
+          GRANT ALL PRIVILEGES ON *.* TO 'backend'@'127.0.0.1'; GRANT ALL PRIVILEGES ON *.* TO 'backend'@'localhost';"
+bash stubs/ldap/setup.sh
