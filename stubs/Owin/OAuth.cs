@@ -5,7 +5,6 @@ using System.IO;
 using System.Net;
 using System.Security.Claims;
 using System.Threading.Tasks;
-using System.Web;
 using Microsoft.Owin.Security;
 using Microsoft.Owin.Security.Infrastructure;
 using Newtonsoft.Json.Linq;
@@ -81,6 +80,23 @@ namespace Microsoft.Owin.Security.OAuth
     /// <summary>POST at TokenEndpointPath: grants tokens for the password and refresh_token grants.</summary>
     internal static class TokenEndpoint
     {
+        /// <summary>
+        /// Reads an url-encoded form. System.Web's parser is not used: under Mono it switches the
+        /// process to web configuration, which hides the program's own settings.
+        /// </summary>
+        private static NameValueCollection ParseForm(string body)
+        {
+            NameValueCollection form = new NameValueCollection();
+            foreach (string pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                form.Add(Decode(parts[0]), parts.Length > 1 ? Decode(parts[1]) : "");
+            }
+            return form;
+        }
+
+        private static string Decode(string text) => Uri.UnescapeDataString(text.Replace('+', ' '));
+
         internal static async Task Run(OAuthAuthorizationServerOptions options, OwinExchange exchange, Func<Task> next)
         {
             HttpListenerRequest request = exchange.Request;
@@ -97,7 +113,7 @@ namespace Microsoft.Owin.Security.OAuth
 
             using (StreamReader reader = new StreamReader(request.InputStream, request.ContentEncoding))
             {
-                form = HttpUtility.ParseQueryString(await reader.ReadToEndAsync());
+                form = ParseForm(await reader.ReadToEndAsync());
             }
 
             switch (form["grant_type"])

@@ -48,7 +48,7 @@ namespace ManagementAPI.Tests
                 Password = EncodingHandler.Base64Encode(EncodingHandler.Base64Encode(ConfigurationManager.AppSettings["TestDBPassword"]))
             };
             var response = new ArchiveDatabaseManager(database).CreateArchiveDatabase();
-            Assert.Equal(200, response.Status);
+            Assert.True(response.Status == 200, response.Message);
             return (string)response.Content;
         }
 

@@ -39,6 +39,7 @@ namespace ManagementLib.Services
 
                     foreach (ADEntry ADEntry in FilteredList)
                     {
+                        conn.Open(); // adding a user closes the connection
                         userService.ADUpdate(ADEntry, conn);
                     }
                 }

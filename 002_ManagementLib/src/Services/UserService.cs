@@ -483,7 +483,7 @@ namespace ManagementLib.Services
             cmd.Parameters.AddWithValue("@Fullname", data.Name);
             cmd.Parameters.AddWithValue("@Loginname", data.Loginname);
             cmd.Parameters.AddWithValue("@Password", data.Password);
-            cmd.Parameters.AddWithValue("@EMail", data.EMail);
+            cmd.Parameters.AddWithValue("@EMail", data.EMail ?? "");
             if(data.LDAPPath == null) { cmd.Parameters.AddWithValue("@LDAPPath", ""); } 
             else { cmd.Parameters.AddWithValue("@LDAPPath", data.LDAPPath);}
             cmd.Parameters.AddWithValue("@Named", data.NamedUser);
@@ -547,7 +547,7 @@ namespace ManagementLib.Services
             }
             cmd.Parameters.AddWithValue("@Fullname", data.Name);
             cmd.Parameters.AddWithValue("@Loginname", data.Loginname);
-            cmd.Parameters.AddWithValue("@Email", data.EMail);
+            cmd.Parameters.AddWithValue("@Email", data.EMail ?? "");
             cmd.Parameters.AddWithValue("@Archive", data.Archive);
             cmd.Parameters.AddWithValue("@Enabled", data.Enabled);
             cmd.Parameters.AddWithValue("@NamedUser", data.NamedUser);
