@@ -723,7 +723,7 @@ namespace ManagementLib
         /// <summary>
         /// Query that soft deletes the category
         /// </summary>
-        public static string DeleteCategory = "UPDATE category SET Deleted = '1', ModifyUser = @ModifyUser WHERE ID = @CategoryID;";
+        public static string DeleteCategory = "UPDATE category SET Deleted = 1, ModifyUser = @ModifyUser WHERE ID = @CategoryID;";
 
         /// <summary>
         /// Query that permanently deletes category by ID
