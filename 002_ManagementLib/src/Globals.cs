@@ -8,6 +8,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace ManagementLib
@@ -71,7 +72,10 @@ namespace ManagementLib
 
         public static string GetStringSql(IDataReader reader, int index)
         {
-            return reader.IsDBNull(index) ? null : Convert.ToString(reader.GetValue(index), CultureInfo.InvariantCulture);
+            if (reader.IsDBNull(index))
+                return null;
+            object value = reader.GetValue(index);
+            return value is byte[] bytes ? Encoding.UTF8.GetString(bytes) : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         public static int GetIntSql(IDataReader reader, int index)

@@ -220,5 +220,42 @@ namespace ManagementAPI.Tests
             Assert.Equal(HttpStatusCode.OK, service.Delete(template.ID).Code);
             Assert.Empty((List<DynPermTemplate>)service.Get("Region").Data);
         }
+
+        [Fact]
+        public void CategoriesAreListedReadUpdatedAndDeleted()
+        {
+            var service = new CategoryService();
+            string id = NewCategory("Contracts");
+            Assert.Contains((List<CategoryModel>)service.Get("", "", "false").Data, c => c.ID == id);
+            Assert.Contains((List<CategoryModel>)service.Get("", "00000000-0000-0000-0000-000000000001", "false").Data, c => c.ID == id);
+            Assert.Contains((List<CategoryModel>)service.GetByRole("11110000-0000-0000-0000-000000000000").Data, c => c.ID == id);
+
+            var category = (CategoryModel)service.Get(id, "", "false").Data;
+            category.Name = "Renamed contracts";
+            Assert.Equal(HttpStatusCode.OK, service.Update(id, category).Code);
+            Assert.Equal("Renamed contracts", ((CategoryModel)service.Get(id, "", "false").Data).Name);
+
+            Assert.Equal(HttpStatusCode.OK, service.Delete(id, User, false).Code);
+            Assert.DoesNotContain((List<CategoryModel>)service.Get("", "", "false").Data, c => c.ID == id);
+            Assert.Contains((List<CategoryModel>)service.Get("", "", "true").Data, c => c.ID == id);
+
+            ArchiveSql("INSERT INTO Document (ID, Name, CategoryID, BinaryDataID, MetaID, Deleted, CreationDate, CreationUser, Archived) " +
+                "VALUES (@ID, 'Contract.pdf', @ID, @ID, @ID, 0, NOW(), @ID, 0)", id);
+            Assert.Equal(HttpStatusCode.BadRequest, service.Delete(id, User, true).Code);
+            ArchiveSql("DELETE FROM Document WHERE CategoryID = @ID", id);
+            Assert.Equal(HttpStatusCode.OK, service.Delete(id, User, true).Code);
+            Assert.DoesNotContain((List<CategoryModel>)service.Get("", "", "true").Data, c => c.ID == id);
+        }
+
+        private static void ArchiveSql(string sql, string id)
+        {
+            using (var con = new ArchiveDatabaseManager().EstablishConnection())
+            using (var cmd = con.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                Globals.AddParam(cmd, "@ID", id);
+                cmd.ExecuteNonQuery();
+            }
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace ManagementLib.Services
                 try
                 {
                     //2. Delete current file in folder
-                    string folderPath = "web\\html\\assets\\img\\custom";
+                    string folderPath = "web/html/assets/img/custom";
                     if (!Directory.Exists(folderPath))
                     {
                         Directory.CreateDirectory(folderPath);
@@ -41,7 +41,7 @@ namespace ManagementLib.Services
                             File.Delete(file);
                         }
                     }
-                    File.WriteAllBytes(folderPath + "\\CustomLogo" + fileExtension, Convert.FromBase64String(data.FileData.ToString()));
+                    File.WriteAllBytes(folderPath + "/CustomLogo" + fileExtension, Convert.FromBase64String(data.FileData.ToString()));
                 }
                 catch (Exception ex)
                 {
@@ -73,7 +73,7 @@ namespace ManagementLib.Services
             try
             {
                 //1. Get file path to archive folder
-                string folderPath = "web\\html\\assets\\img\\custom";
+                string folderPath = "web/html/assets/img/custom";
                 if (Directory.Exists(folderPath))
                 {
                     string[] files = Directory.GetFiles(folderPath, "CustomLogo*");
