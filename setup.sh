@@ -10,6 +10,9 @@ if ! command -v mono >/dev/null || ! command -v mysqld_safe >/dev/null || ! comm
 fi
 # Table names as the archive SQL spells them in several cases (as on Windows servers).
 printf '[mysqld]\nlower_case_table_names=1\n' > /etc/mysql/mariadb.conf.d/99-backend.cnf
+if mysqladmin ping >/dev/null 2>&1 && [ "$(mysql -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+  mysqladmin shutdown
+fi
 if ! mysqladmin ping >/dev/null 2>&1; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
   (mysqld_safe >/dev/null 2>&1 &)
