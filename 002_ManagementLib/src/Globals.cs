@@ -218,16 +218,18 @@ namespace ManagementLib
                 return (false, Strings.ErrorLicenseVersionMismatch);
 
             int.TryParse(Environment.GetEnvironmentVariable("NamedUser"), out int namedUsers);
+            // A count of -1 means the count failed: it refuses the action.
+            bool Below(int count, int limit) => count >= 0 && count < limit;
             switch (action)
             {
                 case "Category":
                     int.TryParse(Environment.GetEnvironmentVariable("Categories"), out int categories);
-                    return new CategoryService().CountCategories() < categories ? (true, "") : (false, Strings.LicenseNotFound);
+                    return Below(new CategoryService().CountCategories(), categories) ? (true, "") : (false, Strings.LicenseNotFound);
                 case "existingNamedUser":
-                    return new UserService().CountNamedUser() < namedUsers ? (true, "") : (false, Strings.ErrorNamedUserViolation);
+                    return Below(new UserService().CountNamedUser(), namedUsers) ? (true, "") : (false, Strings.ErrorNamedUserViolation);
                 case "updateUser":
                     UserService userService = new UserService();
-                    if (callBy != 1 || userService.CountNamedUser(license) == 1 || userService.CountNamedUser() < namedUsers)
+                    if (callBy != 1 || userService.CountNamedUser(license) == 1 || Below(userService.CountNamedUser(), namedUsers))
                         return (true, "");
                     return (false, Strings.ErrorNamedUserViolation);
                 default:

@@ -110,6 +110,7 @@ namespace ManagementLib.Services
             catch (Exception ex)
             {
                 //Clear data and set new license
+                SetDefaultEnvironments();
                 cmd.Parameters.Clear();
                 cmd.Dispose();
                 connection.Dispose();
