@@ -8,9 +8,12 @@ if ! command -v mono >/dev/null || ! command -v mysqld_safe >/dev/null || ! comm
   apt-get update -qq
   apt-get install -y -qq mono-complete mariadb-server slapd ldap-utils >/dev/null
 fi
-# Table names as the archive SQL spells them in several cases (as on Windows servers).
-printf '[mysqld]\nlower_case_table_names=1\n' > /etc/mysql/mariadb.conf.d/99-backend.cnf
-if mysqladmin ping >/dev/null 2>&1 && [ "$(mysql -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+# Table names as the archive SQL spells them in several cases (as on Windows servers), and the
+# default mode without STRICT_TRANS_TABLES, since the archive SQL writes '1' into BIT(1) columns.
+SQL_MODE=ERROR_FOR_DIVISION_BY_ZERO,NO_ENGINE_SUBSTITUTION
+printf '[mysqld]\nlower_case_table_names=1\nsql_mode=%s\n' "$SQL_MODE" > /etc/mysql/mariadb.conf.d/99-backend.cnf
+if mysqladmin ping >/dev/null 2>&1 &&
+   [ "$(mysql -N -e 'SELECT @@lower_case_table_names, @@GLOBAL.sql_mode')" != "$(printf '1\t%s' "$SQL_MODE")" ]; then
   mysqladmin shutdown
 fi
 if ! mysqladmin ping >/dev/null 2>&1; then

@@ -696,7 +696,7 @@ namespace ManagementLib
         /// <summary>
         /// Query that soft deletes attribute
         /// </summary>
-        public static string DeleteAttribute = "UPDATE attribute SET Deleted = 1, ModifyDate = @ModifyDate, ModifyUser = @ModifyUser WHERE ID = @AttributeID;";
+        public static string DeleteAttribute = "UPDATE attribute SET Deleted = '1', ModifyDate = @ModifyDate, ModifyUser = @ModifyUser WHERE ID = @AttributeID;";
 
         /// <summary>
         /// Query that selects all categories from the DB
@@ -723,7 +723,7 @@ namespace ManagementLib
         /// <summary>
         /// Query that soft deletes the category
         /// </summary>
-        public static string DeleteCategory = "UPDATE category SET Deleted = 1, ModifyUser = @ModifyUser WHERE ID = @CategoryID;";
+        public static string DeleteCategory = "UPDATE category SET Deleted = '1', ModifyUser = @ModifyUser WHERE ID = @CategoryID;";
 
         /// <summary>
         /// Query that permanently deletes category by ID
