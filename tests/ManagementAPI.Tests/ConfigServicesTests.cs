@@ -102,7 +102,7 @@ namespace ManagementAPI.Tests
             Assert.Equal(HttpStatusCode.OK, groups.Update(group.ID, group).Code);
             var read = (GroupModel)groups.Get(group.ID).ResultData;
             Assert.Equal("Renamed readers", read.Name);
-            Assert.Contains(AdminRole, read.Roles);
+            Assert.Equal(new[] { AdminRole }, read.Roles);
 
             Assert.Equal(HttpStatusCode.OK, groups.Delete(group.ID).Code);
             Assert.DoesNotContain((List<GroupModel>)groups.Get().ResultData, g => g.ID == group.ID);

@@ -189,7 +189,8 @@ namespace ManagementLib.Services
                 cmd.ExecuteNonQuery();
                 cmd.Parameters.Clear();
 
-                //4. Insert all new roles connected to group
+                //4. Replace the roles connected to group with the new ones
+                Globals.DeleteRel("groupR", groupID, cmd);
                 if (data.Roles != null)
                 {
                     foreach (string secondID in data.Roles)
