@@ -31,7 +31,8 @@ namespace System.DirectoryServices.AccountManagement
         }
 
         /// <summary>
-        /// True when an account with this sAMAccountName exists and a bind as it with the password succeeds.
+        /// True when an enabled account with this sAMAccountName exists and a bind as it with the password
+        /// succeeds; accounts with the ACCOUNTDISABLE bit (2) of userAccountControl are refused.
         /// </summary>
         public bool ValidateCredentials(string userName, string password)
         {
@@ -39,7 +40,7 @@ namespace System.DirectoryServices.AccountManagement
             {
                 return false;
             }
-            List<string> found = Search("user", "(sAMAccountName=" + Escape(userName) + ")");
+            List<string> found = Search("user", "(sAMAccountName=" + Escape(userName) + ")(!(userAccountControl:1.2.840.113556.1.4.803:=2))");
             if (found.Count != 1)
             {
                 return false;

@@ -11,12 +11,6 @@ URI="ldap://127.0.0.1:389/"
 
 answers() { ldapsearch -x -LLL -H "$URI" -b "$BASE" -s base dn >/dev/null 2>&1; }
 
-if ! command -v slapd >/dev/null || ! command -v ldapsearch >/dev/null; then
-    export DEBIAN_FRONTEND=noninteractive
-    apt-get update
-    apt-get install -y slapd ldap-utils
-fi
-
 if [ -f "$RUN/slapd.pid" ] && kill -0 "$(cat "$RUN/slapd.pid")" 2>/dev/null; then
     answers && exit 0
     kill "$(cat "$RUN/slapd.pid")"; sleep 1

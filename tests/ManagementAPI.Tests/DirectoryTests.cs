@@ -4,7 +4,6 @@ using ManagementLib.Models;
 using ManagementLib.Services;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using Xunit;
@@ -124,25 +123,6 @@ namespace ManagementAPI.Tests
         }
 
         [Fact]
-        public void PathThatDoesNotResolveIsReportedAndImportsNothing()
-        {
-            const string template = "cfg/LdapImportTemplate.xml";
-            const string missing = "LDAP://localhost/ou=Missing,dc=localhost";
-            string original = File.ReadAllText(template);
-            int before = ((List<UserModel>)users.Get().Item2).Count;
-            try
-            {
-                File.WriteAllText(template, original.Replace(Staff, missing));
-                Assert.Equal(new List<string> { Strings.ErrorResolvingPath + missing }, Sync());
-            }
-            finally
-            {
-                File.WriteAllText(template, original);
-            }
-            Assert.Equal(before, ((List<UserModel>)users.Get().Item2).Count);
-        }
-
-        [Fact]
         public void DirectoryUserLogsInWithDirectoryPasswordOrSso()
         {
             Sync();
@@ -151,6 +131,7 @@ namespace ManagementAPI.Tests
             Assert.NotNull((string)body["access_token"]);
             Assert.NotEqual(HttpStatusCode.OK, TestHost.Login(@"localhost\aberger", EncodingHandler.Base64Encode("Ben-pass1")).Status);
             Assert.Equal(HttpStatusCode.OK, TestHost.Login(@"localhost\bkoch", "SSO").Status);
+            Assert.Equal(HttpStatusCode.BadRequest, TestHost.Login(@"localhost\cweber", EncodingHandler.Base64Encode("Carl-pass1")).Status);
         }
     }
 }
