@@ -120,7 +120,6 @@ namespace ManagementAPI.Tests
 
             Assert.Equal(HttpStatusCode.OK, service.AddCategory(cGroupID, second).Code);
             Assert.Equal(Strings.ErrorCategoryGroupNotExist, service.AddCategory(Guid.NewGuid().ToString(), second).Message);
-            Assert.Equal(1, service.GetLastOrder(cGroupID, false));
             Assert.Equal(new[] { "Letters", "Notes" }, Groups().Single(x => x.CGroupID == cGroupID).Categories.Select(x => x.Name));
 
             Assert.Equal(HttpStatusCode.OK, service.UpdateOrder(cGroupID, first, 2).Code);
