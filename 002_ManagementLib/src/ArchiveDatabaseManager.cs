@@ -148,6 +148,8 @@ namespace ManagementLib
             if (!Globals.DBCreationQueryIsValid(Name))
             {
                 Console.WriteLine("invalid sql command");
+                com.Dispose();
+                con.Close();
                 return APIResponse.GetAPIResponse("Error creating database", null, HttpStatusCode.InternalServerError);
             }
             try

@@ -117,7 +117,7 @@ namespace ManagementLib
 
         public bool LinkOrganisationWithDB(string DatabaseID, string OrganisationID = "")
         {
-            OrganisationID = Globals.DefaultOrganisation;
+            if (string.IsNullOrEmpty(OrganisationID)) OrganisationID = Globals.DefaultOrganisation;
             SqliteConnection con = _connector.EstablishConnection();
             SqliteCommand com = con.CreateCommand();
             try
@@ -232,7 +232,7 @@ namespace ManagementLib
                 com.Parameters.AddWithValue("@DBServer", dbData.Servername);
                 com.Parameters.AddWithValue("@DBUsername", dbData.Username);
                 com.Parameters.AddWithValue("@DBPassword", dbData.Password);
-                com.Parameters.AddWithValue("@DatabaseID", dbData.ID);
+                com.Parameters.AddWithValue("@DatabaseID", databaseID);
                 com.ExecuteNonQuery();
                 com.Parameters.Clear();
                 com.Dispose();

@@ -847,17 +847,17 @@ namespace ManagementLib
         /// <summary>
         /// Query that selects databases to which user has access
         /// </summary>
-        public static string SelectDBForUser = @"SELECT DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_User_Rel ON Organisation_User_Rel.OrganisationID = Organisation_Database.OrganisationID WHERE Organisation_User_Rel.UserID = @userID";
+        public static string SelectDBForUser = @"SELECT Database_Config.DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_User_Rel ON Organisation_User_Rel.OrganisationID = Organisation_Database.OrganisationID WHERE Organisation_User_Rel.UserID = @userID";
 
         /// <summary>
         /// Query that selects databases to which user has access through User Groups
         /// </summary>
-        public static string SelectDBForUserGroup = @"SELECT DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_Group_Rel ON Organisation_Group_Rel.OrganisationID = Organisation_Database.OrganisationID INNER JOIN Organisation_User_Rel ON Organisation_Database.OrganisationID = Organisation_User_Rel.OrganisationID WHERE Organisation_User_Rel.UserID = @userID";
+        public static string SelectDBForUserGroup = @"SELECT Database_Config.DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_Group_Rel ON Organisation_Group_Rel.OrganisationID = Organisation_Database.OrganisationID INNER JOIN User_Group_Rel ON User_Group_Rel.GroupID = Organisation_Group_Rel.GroupID WHERE User_Group_Rel.UserID = @userID";
 
         /// <summary>
         /// Query that selects databases to which user has access through Roles
         /// </summary>
-        public static string SelectDBForUserRole = @"SELECT DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_Role_Rel ON Organisation_Role_Rel.OrganisationID = Organisation_Database.OrganisationID INNER JOIN Organisation_User_Rel ON Organisation_Database.OrganisationID = Organisation_User_Rel.OrganisationID WHERE Organisation_User_Rel.UserID = @userID";
+        public static string SelectDBForUserRole = @"SELECT Database_Config.DatabaseID, DBName, DBPort, DBServer, DBType, DBUsername FROM Database_Config INNER JOIN Organisation_Database ON Database_Config.DatabaseID = Organisation_Database.DatabaseID INNER JOIN Organisation_Role_Rel ON Organisation_Role_Rel.OrganisationID = Organisation_Database.OrganisationID INNER JOIN User_Role_Rel ON User_Role_Rel.RoleID = Organisation_Role_Rel.RoleID WHERE User_Role_Rel.UserID = @userID";
 
         /// <summary>
         /// Query that selects Database credentials by OrganisationID

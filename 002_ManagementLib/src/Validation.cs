@@ -179,17 +179,21 @@ namespace ManagementLib
             bool IsValid = false;
             if (ValidateDatatype(Type))
             {
-                switch (Type)
+                switch (Type.ToLower())
                 {
                     case "int":
+                    case "nummer":
                         IsValid = int.TryParse(Value, out int output);
                         break;
                     case "string":
                     case "list":
+                    case "multivalue":
                     case "memo":
                         IsValid = ValidateString(Value);
                         break;
                     case "double":
+                    case "dezimalzahl":
+                    case "float":
                         IsValid = double.TryParse(Value, out double outputresult);
                         break;
                     case "datetime":
@@ -206,6 +210,7 @@ namespace ManagementLib
                         }
                         break;
                     case "date":
+                    case "datum":
                         IsValid = DateTime.TryParseExact(Value, "yyyy-MM-dd", null, DateTimeStyles.None, out DateTime outputDateTime2);
                         break;
                     default:
@@ -226,7 +231,7 @@ namespace ManagementLib
             string[] AcceptedIDs = { "string", "int", "double", "datetime", "bool", "nummer", "dezimalzahl", "datum", "date", "float", "memo", "list", "multivalue" };
             if (ValidateString(input))
             {
-                condition = AcceptedIDs.Any(input.ToLower().Contains);
+                condition = AcceptedIDs.Contains(input.ToLower());
             }
             return condition;
         }

@@ -11,7 +11,7 @@ namespace System.DirectoryServices.AccountManagement
         Domain = 1
     }
 
-    public class PrincipalContext
+    public class PrincipalContext : IDisposable
     {
         private readonly string name;
         private readonly string container;
@@ -98,5 +98,10 @@ namespace System.DirectoryServices.AccountManagement
             }
             return escaped.ToString();
         }
+
+        /// <summary>
+        /// Each call binds on its own, so no connection is held between calls.
+        /// </summary>
+        public void Dispose() { }
     }
 }

@@ -54,6 +54,12 @@ namespace ManagementAPI.Tests
         public void RequestsWithoutATokenAreUnauthorized()
         {
             Assert.Equal(HttpStatusCode.Unauthorized, TestHost.Send(HttpMethod.Get, "api/user/system").Status);
+            var logo = new LogoModel { FileName = "logo.png", FileData = "AQID" };
+            foreach (var (status, body) in new[] { TestHost.Send(HttpMethod.Post, "api/general/Logo", body: logo), TestHost.Send(HttpMethod.Delete, "api/general/Logo") })
+            {
+                Assert.Equal(HttpStatusCode.Unauthorized, status);
+                Assert.NotEqual(Strings.LicenseNotFound, (string)body["Message"]);
+            }
         }
 
         [Fact]
@@ -116,6 +122,8 @@ namespace ManagementAPI.Tests
         public void ArchiveDatabaseIsCreatedCheckedReadAndLeftAlone()
         {
             string token = TestHost.Token();
+            string other = "bt_other" + DateTime.Now.Ticks;
+            TestHost.CreateArchiveDatabase(other);
             var database = new JObject
             {
                 ["Name"] = "bt_http" + DateTime.Now.Ticks, ["Type"] = "MySQL", ["Servername"] = "127.0.0.1", ["Port"] = 3306,
@@ -133,6 +141,14 @@ namespace ManagementAPI.Tests
             database["ID"] = id;
             (status, body) = TestHost.Send(new HttpMethod("PATCH"), "api/database/" + id, token, database);
             Assert.Equal(HttpStatusCode.BadRequest, status);
+            database.Remove("ID");
+            database["Name"] = other;
+            Database current = Globals.DBInfo;
+            status = TestHost.Send(new HttpMethod("PATCH"), "api/database/" + id, token, database).Status;
+            Globals.DBInfo = current;
+            Assert.Equal(HttpStatusCode.OK, status);
+            stored = TestHost.Send(HttpMethod.Get, "api/database/" + id, token).Body["Content"].Single();
+            Assert.Equal((other, (string)database["Password"]), ((string)stored["Name"], (string)stored["Password"]));
             Assert.Equal("nice try.", (string)TestHost.Send(HttpMethod.Delete, "api/database/" + id, token).Body["Message"]);
         }
 
@@ -167,6 +183,9 @@ namespace ManagementAPI.Tests
             Assert.Equal(HttpStatusCode.OK, service.LogoUpload(logo).Code);
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
             Assert.Equal("logo.png", LogoSetting());
+            var page = new LogoModel { FileName = "page.html", FileData = Convert.ToBase64String(new byte[] { 4 }) };
+            Assert.Equal(HttpStatusCode.BadRequest, service.LogoUpload(page).Code);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
 
             Assert.Equal(HttpStatusCode.OK, service.LogoDelete().Code);
             Assert.False(File.Exists(file));

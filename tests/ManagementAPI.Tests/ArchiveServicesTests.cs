@@ -55,7 +55,7 @@ namespace ManagementAPI.Tests
             var service = new AttributeService();
             string categoryID = NewCategory("Invoices");
             AttributeModel amount = NewAttribute(categoryID, "Amount");
-            NewAttribute(categoryID, "Due", "date", "2024-01-31");
+            NewAttribute(categoryID, "Due", "Datum", "2024-01-31");
 
             var invalid = new AttributeModel { Name = "", Type = "colour", DefaultValue = "x", CategoryID = categoryID };
             var refused = service.Add(invalid);
@@ -92,6 +92,11 @@ namespace ManagementAPI.Tests
             var source = (CategoryModel)new CategoryService().Get(sourceID, "", "false").Data;
             source.RetentionBase = end.ID;
             Assert.Equal(HttpStatusCode.OK, new CategoryService().Update(sourceID, source).Code);
+
+            var unknown = new CopyCategoryModel { ID = Guid.NewGuid().ToString(), NewName = "Nothing" };
+            Assert.Equal(HttpStatusCode.NotFound, new CategoryService().Copy(cGroupID, unknown, User).Code);
+            var foreign = new CopyCategoryModel { ID = sourceID, NewName = "Contracts 3", Attributes = new List<string> { Guid.NewGuid().ToString() } };
+            Assert.Equal(HttpStatusCode.BadRequest, new CategoryService().Copy(cGroupID, foreign, User).Code);
 
             var copy = new CopyCategoryModel { ID = sourceID, NewName = "Contracts 2", Attributes = new List<string> { end.ID } };
             var result = new CategoryService().Copy(cGroupID, copy, User);
@@ -228,6 +233,7 @@ namespace ManagementAPI.Tests
             Assert.Contains((List<CategoryModel>)service.Get("", "", "false").Data, c => c.ID == id);
             Assert.Contains((List<CategoryModel>)service.Get("", "00000000-0000-0000-0000-000000000001", "false").Data, c => c.ID == id);
             Assert.Contains((List<CategoryModel>)service.GetByRole("11110000-0000-0000-0000-000000000000").Data, c => c.ID == id);
+            Assert.Empty((List<CategoryModel>)service.GetByRole(Guid.NewGuid().ToString()).Data);
 
             var category = (CategoryModel)service.Get(id, "", "false").Data;
             category.Name = "Renamed contracts";

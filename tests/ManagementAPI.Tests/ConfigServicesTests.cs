@@ -56,8 +56,12 @@ namespace ManagementAPI.Tests
 
             read.Name = "Renamed user";
             read.Password = EncodingHandler.Base64Encode("Changed1x");
+            read.ID = null;
             Assert.Equal(HttpStatusCode.OK, users.Update(user.ID, read).Item3);
-            Assert.Equal("Renamed user", ((UserModel)users.Get(user.ID).Item2).Name);
+            read = (UserModel)users.Get(user.ID).Item2;
+            Assert.Equal("Renamed user", read.Name);
+            Assert.Equal(new[] { UsersGroup }, read.Groups);
+            Assert.Equal(new[] { UserRole }, read.Roles);
             Assert.Equal(HttpStatusCode.OK, TestHost.Login("listed.user", EncodingHandler.Base64Encode("Changed1x")).Status);
 
             Assert.Equal(HttpStatusCode.OK, users.Delete(user.ID).Item3);
@@ -71,6 +75,15 @@ namespace ManagementAPI.Tests
             Assert.Equal(HttpStatusCode.BadRequest, status);
             Assert.Contains("Loginname", (((bool, List<string>))content).Item2);
             Assert.Equal(HttpStatusCode.Forbidden, users.Delete("00000000-0000-0000-0000-000000000001").Item3);
+
+            var admin = (UserModel)users.Get("00000000-0000-0000-0000-000000000001").Item2;
+            var (groups, roles) = (admin.Groups, admin.Roles);
+            admin.Groups = null;
+            admin.Roles = null;
+            Assert.Equal(HttpStatusCode.OK, users.Update(admin.ID, admin).Item3);
+            admin = (UserModel)users.Get(admin.ID).Item2;
+            Assert.Equal(groups, admin.Groups);
+            Assert.Equal(roles, admin.Roles);
         }
 
         [Fact]
@@ -106,6 +119,7 @@ namespace ManagementAPI.Tests
 
             Assert.Equal(HttpStatusCode.OK, groups.Delete(group.ID).Code);
             Assert.DoesNotContain((List<GroupModel>)groups.Get().ResultData, g => g.ID == group.ID);
+            Assert.Equal(HttpStatusCode.NotFound, groups.Get(group.ID).Code);
             Assert.Equal(HttpStatusCode.BadRequest, groups.Add(new GroupModel { Name = "" }).Code);
         }
 
@@ -120,15 +134,17 @@ namespace ManagementAPI.Tests
             Assert.False(read.ViewHistory);
             Assert.Equal(new[] { "template-1" }, read.Permissions);
 
+            string roleID = role.ID;
+            role.ID = null;
             role.Name = "Renamed editors";
             role.Permissions = new[] { "template-2" };
-            Assert.Equal(HttpStatusCode.OK, roles.Update(role.ID, role).statusCode);
-            read = (RoleModel)roles.Get(role.ID).model;
+            Assert.Equal(HttpStatusCode.OK, roles.Update(roleID, role).statusCode);
+            read = (RoleModel)roles.Get(roleID).model;
             Assert.Equal("Renamed editors", read.Name);
             Assert.Equal(new[] { "template-2" }, read.Permissions);
 
-            Assert.Equal(HttpStatusCode.OK, roles.Delete(role.ID).statusCode);
-            Assert.DoesNotContain((List<RoleModel>)roles.Get().model, r => r.ID == role.ID);
+            Assert.Equal(HttpStatusCode.OK, roles.Delete(roleID).statusCode);
+            Assert.DoesNotContain((List<RoleModel>)roles.Get().model, r => r.ID == roleID);
             var (_, content, status) = roles.Add(new RoleModel { Name = "" });
             Assert.Equal(HttpStatusCode.BadRequest, status);
         }
@@ -149,9 +165,13 @@ namespace ManagementAPI.Tests
             Assert.Contains(AdminRole, read.Roles);
             Assert.Contains((List<OrganisationModel>)organisations.Get().Item2, o => o.ID == organisation.ID);
 
+            string organisationID = organisation.ID;
+            organisation.ID = null;
             organisation.Name = "Renamed branch";
-            Assert.Equal(HttpStatusCode.OK, organisations.Update(organisation.ID, organisation).Item3);
-            Assert.Equal("Renamed branch", ((OrganisationModel)organisations.Get(organisation.ID).Item2).Name);
+            Assert.Equal(HttpStatusCode.OK, organisations.Update(organisationID, organisation).Item3);
+            read = (OrganisationModel)organisations.Get(organisationID).Item2;
+            Assert.Equal("Renamed branch", read.Name);
+            Assert.Equal(new List<string> { UsersGroup }, read.Groups);
             Assert.Equal(HttpStatusCode.BadRequest, organisations.Add(new OrganisationModel { Name = "" }).Item3);
         }
     }

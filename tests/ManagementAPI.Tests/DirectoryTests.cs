@@ -54,7 +54,7 @@ namespace ManagementAPI.Tests
             Assert.Equal(new[]
             {
                 ("user", "Anna Berger", "aberger", true), ("group", "Archive Users", "", false),
-                ("user", "Ben Koch", "bkoch", true), ("user", "Carl Weber", "cweber", false)
+                ("user", "Ben Koch", "bkoch", true), ("user", "Carl Weber", "cweber", false), ("user", "Dora Lang", "dlang", true)
             }, children);
 
             var access = new LDAPModel { Path = "LDAP://localhost/dc=localhost", CustomLogin = true, UserName = SyncAccount, Password = EncodingHandler.Base64Encode("AdminPass1") };
@@ -87,7 +87,7 @@ namespace ManagementAPI.Tests
             Assert.Empty(Sync());
             Assert.Empty(Sync());
             var members = ((OrganisationModel)new OrganisationService().Get(DefaultOrganisation).Item2).Users;
-            foreach (var (login, name, enabled) in new[] { ("aberger", "Anna Berger", true), ("bkoch", "Ben Koch", true), ("cweber", "Carl Weber", false) })
+            foreach (var (login, name, enabled) in new[] { ("aberger", "Anna Berger", true), ("bkoch", "Ben Koch", true), ("cweber", "Carl Weber", false), ("dlang", "Dora Lang", true) })
             {
                 UserModel user = (UserModel)users.Get(WithLogin(login).Single().ID).Item2;
                 Assert.Equal((name, enabled, $"LDAP://localhost/cn={name},ou=Staff,dc=localhost"), (user.Name, user.Enabled, user.LDAPPath));

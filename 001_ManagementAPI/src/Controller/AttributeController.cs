@@ -116,6 +116,13 @@ namespace ManagementAPI.Controller
         [Route(template: "api/attribute")]
         public System.Net.Http.HttpResponseMessage AddAttribute([FromBody] AttributeModel attributeData)
         {
+            if (attributeData == null)
+            {
+                return Request.CreateResponse(
+                    statusCode: HttpStatusCode.BadRequest,
+                    value: APIResponse.GetAPIResponse(Strings.InvalidAttributeInput, null, HttpStatusCode.BadRequest));
+            }
+
             string userId = ((ClaimsIdentity) User.Identity).FindFirst("ID").Value;
 
             attributeData.ID = Guid.NewGuid().ToString();

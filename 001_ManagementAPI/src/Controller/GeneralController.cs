@@ -80,6 +80,7 @@ namespace ManagementAPI.Controller
         /// </summary>
         /// <param name="value">The currently uploaded logo</param>
         /// <returns>The state of the operation</returns>
+        [Authorize]
         [HttpPost, Route("api/general/Logo")]
         public HttpResponseMessage UploadLogo ([FromBody]LogoModel value)
         {
@@ -104,6 +105,7 @@ namespace ManagementAPI.Controller
         /// Deletes the currently available logo
         /// </summary>
         /// <returns>The state of the operation</returns>
+        [Authorize]
         [HttpDelete, Route("api/general/Logo")]
         public HttpResponseMessage UploadLogo()
         {

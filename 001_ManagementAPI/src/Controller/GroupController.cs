@@ -117,6 +117,10 @@ namespace ManagementAPI.Controller
         [HttpPost, Route("api/group")]
         public HttpResponseMessage AddGroup([FromBody]GroupModel groupData)
         {
+            if (groupData == null)
+            {
+                return Request.CreateResponse(HttpStatusCode.BadRequest, APIResponse.GetAPIResponse(InvalidGroupInput, null, HttpStatusCode.BadRequest));
+            }
             groupData.ID = Guid.NewGuid().ToString();
             (bool validLicense, string resp) = Globals.ValidateLicenseRequest("Version", "", -1);
             if (!validLicense)

@@ -25,9 +25,9 @@ namespace ManagementLib.Services
     {
         public (string, object, HttpStatusCode) Update()
         {
+            SqliteConnection conn = new ConfigDatabaseConnector().EstablishConnection();
             try
             {
-                SqliteConnection conn = new ConfigDatabaseConnector().EstablishConnection();
                 UserService userService = new UserService();
                 Globals.ADErrors = new List<string>();
 
@@ -49,6 +49,7 @@ namespace ManagementLib.Services
             }
             catch (Exception ex)
             {
+                conn.Dispose();
                 return (ex.Message, null, HttpStatusCode.InternalServerError);
             }
         }
@@ -142,7 +143,7 @@ namespace ManagementLib.Services
                 LDAPPath = LDAPPath.Substring(i);
             }
             //Trim especially "/" from the beginning of the remaining LDAP Path
-            if (LDAPPath[0] == '/')
+            if (LDAPPath.StartsWith("/"))
             {
                 LDAPPath = LDAPPath.TrimStart('/');
             }
@@ -330,9 +331,9 @@ namespace ManagementLib.Services
             ADEntry entry = new ADEntry
             {
                 LDAPPath = directoryEntry.Path,
-                Type = directoryEntry.Properties["cn"].Value.ToString(),
+                Type = directoryEntry.SchemaClassName,
                 Name = directoryEntry.Properties["name"].Value.ToString(),
-                DisplayName = directoryEntry.Properties["displayName"].Value.ToString(),
+                DisplayName = directoryEntry.Properties["displayName"].Value?.ToString(),
                 SAMAccountName = directoryEntry.Properties["sAMAccountName"].Value.ToString().ToLower(), //Username used for login in Windows OS
                 Enabled = IsActive(directoryEntry),
                 EMail = "",

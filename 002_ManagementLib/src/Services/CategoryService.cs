@@ -80,8 +80,9 @@ namespace ManagementLib.Services
                 else
                 {
                     // A single ID returns one model instead of a list. When nothing matches, or
-                    // the match is deleted and filtered out, First throws and the caller gets a
-                    // server error.
+                    // the match is deleted and filtered out, the category is not found.
+                    if (categories.Count == 0)
+                        return (Strings.InvalidCategoryIDNotFound, null, HttpStatusCode.NotFound);
                     return (Strings.SuccessCategory, categories.First(), HttpStatusCode.OK);
                 }
             }
@@ -128,6 +129,13 @@ namespace ManagementLib.Services
                 // connection stays open from here on.
                 dbCConn.Dispose();
 
+                // A role without categories has nothing to look up.
+                if (categoryIDs.Count == 0)
+                {
+                    dbACmd.Dispose();
+                    dbAConn.Close();
+                    return (Strings.SuccessCategoryList, categories, HttpStatusCode.OK);
+                }
 
                 // Builds one numbered parameter per category ID, e.g. two IDs give "IN
                 // (@CategoryID0, @CategoryID1)". The values stay parameters, never literals in the
@@ -137,8 +145,7 @@ namespace ManagementLib.Services
                 {
                     query += "@CategoryID" + i + ", ";
                 }
-                // Drops the trailing ", " after the last placeholder. With no IDs this removes "IN
-                // (" text instead, which leaves an invalid query that reaches the catch block.
+                // Drops the trailing ", " after the last placeholder.
                 query = query.Remove(query.Length - 2, 2);
                 query += ") ORDER BY Name ASC;";
 
@@ -170,6 +177,8 @@ namespace ManagementLib.Services
             }
             catch (Exception e)
             {
+                dbCCMD.Dispose();
+                dbCConn.Dispose();
                 dbACmd.Dispose();
                 dbAConn.Close();
                 Globals.ExceptionHandler(e, Logger.Category, Logger.API, "err");
@@ -274,9 +283,13 @@ namespace ManagementLib.Services
 
         public (string Message, object Data, HttpStatusCode Code) Copy(string categoryGroupID, Models.CopyCategoryModel data, string userID)
         {
-            // Fetches the source category and its attributes first. Get returns the first match
-            // for an ID, so an unknown ID makes it fail and return null Data.
+            // Fetches the source category and its attributes first. An unknown or deleted ID
+            // is not found, and nothing is copied.
             var fromCategory = (CategoryModel)Get(data.ID, "", "").Data;
+            if (fromCategory == null)
+            {
+                return (Strings.InvalidCategoryIDNotFound, null, HttpStatusCode.NotFound);
+            }
             var attributeService = new AttributeService();
             fromCategory.Attributes = (List<AttributeModel>)attributeService.Get("", data.ID, "").Data;
             var categoryGroupService = new CategoryGroupService();
@@ -296,6 +309,12 @@ namespace ManagementLib.Services
             if (!categoryGroupService.Exists(categoryGroupID))
             {
                 return (Strings.ErrorCategoryGroupNotExist, null, HttpStatusCode.BadRequest);
+            }
+
+            // Each attribute ID must belong to an attribute of the source category.
+            if (data.Attributes != null && data.Attributes.Any(ID => fromCategory.Attributes.Find(x => x.ID == ID) == null))
+            {
+                return (Strings.InvalidAttributeList, null, HttpStatusCode.BadRequest);
             }
 
             var lastOrder = categoryGroupService.GetLastOrder(categoryGroupID, true);
@@ -339,8 +358,6 @@ namespace ManagementLib.Services
                 IDbCommand dbCmd = dbCon.CreateCommand();
                 foreach (var ID in data.Attributes)
                 {
-                    // Each ID must belong to an attribute of the source category; Find returns
-                    // null for any other ID, and Clone is then called on null.
                     AttributeModel attribute = (AttributeModel)fromCategory.Attributes.Find(x => x.ID == ID).Clone();
                     attribute.CategoryID = category.ID;
                     attribute.ID = Guid.NewGuid().ToString();
@@ -417,6 +434,7 @@ namespace ManagementLib.Services
                 dbCmd.Parameters.Clear();
                 dbCmd.Dispose();
             }
+            dbCon.Close();
             return (Strings.SuccessCopy, category, HttpStatusCode.OK);
         }
 

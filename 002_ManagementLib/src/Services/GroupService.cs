@@ -64,7 +64,12 @@ namespace ManagementLib.Services
                 //Return First Group
                 else
                 {
-                    GroupModel _result = _group.First();
+                    GroupModel _result = _group.FirstOrDefault();
+                    if (_result == null)
+                    {
+                        connection.Close();
+                        return (Message: Strings.InvalidGroupID, ResultData: null, Code: HttpStatusCode.NotFound);
+                    }
                     _result.Roles = Globals.SelectIDs("GroupRoles", groupID, connection).ToArray();
                     connection.Close();
                     return (Message: Strings.SuccessGroup, ResultData: _result, Code: HttpStatusCode.OK);
@@ -275,6 +280,7 @@ namespace ManagementLib.Services
             catch (Exception ex)
             {
                 Globals.ExceptionHandler(ex, Logger.Group, Logger.API);
+                throw;
             }
         }
 

@@ -4,6 +4,7 @@ using ManagementService;
 using Microsoft.Data.Sqlite;
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 
 namespace ManagementLib.Services
@@ -24,9 +25,14 @@ namespace ManagementLib.Services
             {
                 //Get file extension
                 string fileExtension = Path.GetExtension(data.FileName);
+                if (!new[] { ".png", ".jpg", ".jpeg", ".gif", ".bmp" }.Contains(fileExtension?.ToLower()))
+                {
+                    return (Message: Strings.ErrorUploadLogo, ResultData: null, Code: HttpStatusCode.BadRequest);
+                }
 
                 try
                 {
+                    byte[] logo = Convert.FromBase64String(data.FileData.ToString());
                     //2. Delete current file in folder
                     string folderPath = "web/html/assets/img/custom";
                     if (!Directory.Exists(folderPath))
@@ -41,7 +47,7 @@ namespace ManagementLib.Services
                             File.Delete(file);
                         }
                     }
-                    File.WriteAllBytes(folderPath + "/CustomLogo" + fileExtension, Convert.FromBase64String(data.FileData.ToString()));
+                    File.WriteAllBytes(folderPath + "/CustomLogo" + fileExtension, logo);
                 }
                 catch (Exception ex)
                 {
@@ -150,11 +156,12 @@ namespace ManagementLib.Services
             SqliteCommand cmd = connection.CreateCommand();
             cmd.CommandText = Queries.SelectSToQuery;
             int value = 1;
+            SqliteDataReader r = null;
 
             try
             {
                 //3. Execute reader
-                SqliteDataReader r = cmd.ExecuteReader();
+                r = cmd.ExecuteReader();
                 while (r.Read())
                 {
                     value = Globals.GetIntSql(r, 0);
@@ -167,6 +174,7 @@ namespace ManagementLib.Services
             }
             catch (Exception ex)
             {
+                r?.Close();
                 cmd.Dispose();
                 connection.Close();
                 Globals.ExceptionHandler(ex, Logger.Internal, Logger.API);

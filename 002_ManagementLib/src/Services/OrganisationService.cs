@@ -55,9 +55,13 @@ namespace ManagementLib.Services
                 }
                 else
                 {
-                    // If no row matches, First throws, and the catch below turns that into a 500
-                    // rather than a 404.
-                    OrganisationModel organisation = list.First();
+                    // If no row matches, the organisation is not found.
+                    OrganisationModel organisation = list.FirstOrDefault();
+                    if (organisation == null)
+                    {
+                        connection.Close();
+                        return (Strings.InvalidOrganisationID, null, HttpStatusCode.NotFound);
+                    }
                     // The relation lookups reuse the open connection, so it must stay open until
                     // these three calls are done.
                     organisation.Groups = Globals.SelectIDs("OrganisationGroups", organisationID, connection);
@@ -260,8 +264,12 @@ namespace ManagementLib.Services
             {
                 return (Strings.InvalidOrganisationID, null, HttpStatusCode.BadRequest);
             }
+            // The route's organisation is the one updated, whatever ID the body carries.
+            data.ID = organisationID;
             ConfigDatabaseConnector cD = new ConfigDatabaseConnector();
             SqliteConnection connection = cD.EstablishConnection();
+            // The relations are only replaced together with the row: a failed update keeps the old ones.
+            SqliteTransaction transaction = connection.BeginTransaction();
             SqliteCommand command = connection.CreateCommand();
 
             // All existing relations of organisationID are cleared before the update. InsertData
@@ -272,8 +280,6 @@ namespace ManagementLib.Services
             Globals.DeleteRel("orgU", organisationID, command);
 
             command.CommandText = Queries.UpdateOrganisation;
-            // The row to update is keyed by data.ID, while the relations above were cleared for
-            // organisationID.
             command.Parameters.AddWithValue("@OrganisationID", data.ID);
             command.Parameters.AddWithValue("@Organisationname", data.Name);
             command.Parameters.AddWithValue("@Organisationdescription", data.Description);
@@ -285,12 +291,14 @@ namespace ManagementLib.Services
                 command.Dispose();
                 
                 data = InsertData(data, connection);
+                transaction.Commit();
                 connection.Close();
                 return (Strings.SuccessUpdateOrganisation, data, HttpStatusCode.OK);
             }
             catch (Exception e)
             {
                 command.Dispose();
+                transaction.Rollback();
                 connection.Close();
                 Globals.ExceptionHandler(e, Logger.Organisation, Logger.API, "err");
                 return (e.Message, null, HttpStatusCode.InternalServerError);
@@ -432,7 +440,7 @@ namespace ManagementLib.Services
                     // Recursion happens only when the role has users, so a role with no members
                     // adds nothing.
                     if(userList.Count > 0)
-                        addedUserList = addedUserList.Concat(InsertRel("user", userList, addedUserList, organisationID, con)).ToList();
+                        addedUserList = InsertRel("user", userList, addedUserList, organisationID, con).Concat(userList).ToList();
                 }
             }
             return addedUserList;

@@ -52,9 +52,13 @@ namespace ManagementLib.Services
                 }
                 else
                 {
-                    // If no row matches, or the only match is the excluded role, First throws. The
-                    // catch then returns 500 rather than a not-found status.
-                    RoleModel role = roles.First();
+                    // If no row matches, or the only match is the excluded role, it is not found.
+                    RoleModel role = roles.FirstOrDefault();
+                    if (role == null)
+                    {
+                        sqliteConn.Close();
+                        return (Strings.InvalidRoleID, null, HttpStatusCode.NotFound);
+                    }
 
                     // get categoryIDs/permissionIDs from rel table
                     if (role.Static)  role.Categories = Globals.SelectIDs("RoleCategories", roleID, sqliteConn).ToArray();
@@ -103,8 +107,8 @@ namespace ManagementLib.Services
             cmd.Dispose();
 
             // This call runs on the same connection as the role insert, so the connection is
-            // closed only afterwards.
-            organisationService.AddType("role", data.ID, sqliteConn);
+            // closed only afterwards. A role that was not inserted gets no organisation entry.
+            if (success) organisationService.AddType("role", data.ID, sqliteConn);
             sqliteConn.Close();
 
             // The status reflects only the role and relation inserts from InsertData.
@@ -136,7 +140,11 @@ namespace ManagementLib.Services
                 return (Strings.InvalidRoleID, null, HttpStatusCode.BadRequest);
             }
 
+            // The route's role is the one updated, whatever ID the body carries.
+            data.ID = roleID;
             SqliteConnection sqliteConn = new ConfigDatabaseConnector().EstablishConnection();
+            // The links are only replaced together with the role: a failed update keeps the old ones.
+            SqliteTransaction transaction = sqliteConn.BeginTransaction();
             SqliteCommand cmd = sqliteConn.CreateCommand();
             // Existing relation rows are removed before InsertData writes the role again. The
             // Categories or Permissions sent now replace the stored links instead of adding to
@@ -148,6 +156,7 @@ namespace ManagementLib.Services
             cmd.CommandText = Queries.UpdateRoles;
 
             bool success = InsertData(cmd, data);
+            if (success) transaction.Commit(); else transaction.Rollback();
             cmd.Dispose();
             sqliteConn.Close();
 

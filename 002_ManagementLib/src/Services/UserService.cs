@@ -48,7 +48,15 @@ namespace ManagementLib.Services
                 }
                 else
                 {
-                    UserModel user = users.First();
+                    UserModel user = users.FirstOrDefault();
+                    if (user == null)
+                    {
+                        if (openedCon)
+                        {
+                            con.Close();
+                        }
+                        return (Strings.ErrorUserNotFound, null, HttpStatusCode.NotFound);
+                    }
                     user.Groups = Globals.SelectIDs("UserGroups", userID, con).ToArray();
                     user.Roles = Globals.SelectIDs("UserRoles", userID, con).ToArray();
                     if (openedCon)
@@ -62,7 +70,10 @@ namespace ManagementLib.Services
             catch (Exception ex)
             {
                 cmd.Dispose();
-                con.Close();
+                if (openedCon)
+                {
+                    con.Close();
+                }
                 Globals.ExceptionHandler(ex, Logger.User, Logger.API, "err");
                 return (ex.Message, null, HttpStatusCode.InternalServerError);
             }
@@ -81,6 +92,10 @@ namespace ManagementLib.Services
         public (string, object, HttpStatusCode) GetPermissions(string userID)
         {
             List<RoleModel> roles = (List<RoleModel>)GetRoles(userID).Item2;
+            if (roles == null)
+            {
+                return (Strings.ErrorPermissionOfUser, null, HttpStatusCode.InternalServerError);
+            }
             PermissionModel permissionModel = new PermissionModel();
             List<string> categoryIDs = new List<string>();
             List<string> roleIDs = new List<string>();
@@ -274,8 +289,10 @@ namespace ManagementLib.Services
 #pragma warning disable CA1416
                     else
                     {
-                        PrincipalContext pc = new PrincipalContext(ContextType.Domain, Domain);
-                        valid = pc.ValidateCredentials(loginName, password);
+                        using (PrincipalContext pc = new PrincipalContext(ContextType.Domain, Domain))
+                        {
+                            valid = pc.ValidateCredentials(loginName, password);
+                        }
                     }
 #pragma warning restore CA1416
                     if (!valid)
@@ -387,7 +404,12 @@ namespace ManagementLib.Services
             SqliteConnection con = new ConfigDatabaseConnector().EstablishConnection();
             con.Open();
             UserModel existingUser = (UserModel)Get(userID, false, con).Item2;
-            if (existingUser != null && existingUser.Loginname != data.Loginname)
+            if (existingUser == null)
+            {
+                con.Close();
+                return (Strings.ErrorUserNotFound, null, HttpStatusCode.NotFound);
+            }
+            if (existingUser.Loginname != data.Loginname)
             {
                 con.Close();
                 return (Strings.LoginNameDenied, null, HttpStatusCode.BadRequest);
@@ -535,9 +557,10 @@ namespace ManagementLib.Services
         private (string, object, HttpStatusCode) ExecuteUpdate(string userID, UserModel data, SqliteConnection con)
         {
             SqliteCommand cmd = con.CreateCommand();
-            Globals.DeleteRel("userG", userID, cmd);
+            // Groups or roles left out of the data (as for the administrator) keep their links.
+            if (data.Groups != null) { Globals.DeleteRel("userG", userID, cmd); }
             Globals.DeleteRel("userO", userID, cmd);
-            Globals.DeleteRel("userR", userID, cmd);
+            if (data.Roles != null) { Globals.DeleteRel("userR", userID, cmd); }
             cmd.CommandText = Queries.UpdateUsers;
             if (!string.IsNullOrEmpty(data.Password))
             {
@@ -561,7 +584,7 @@ namespace ManagementLib.Services
                     foreach (string group in data.Groups)
                     {
                         cmd.CommandText = Queries.InsertUserGroupRel;
-                        cmd.Parameters.AddWithValue("@UserID", data.ID);
+                        cmd.Parameters.AddWithValue("@UserID", userID);
                         cmd.Parameters.AddWithValue("@GroupID", group);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
@@ -573,14 +596,14 @@ namespace ManagementLib.Services
                     foreach (string role in data.Roles)
                     {
                         cmd.CommandText = Queries.InsertUserRoleRel;
-                        cmd.Parameters.AddWithValue("@UserID", data.ID);
+                        cmd.Parameters.AddWithValue("@UserID", userID);
                         cmd.Parameters.AddWithValue("@RoleID", role);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
                 }
                 OrganisationService organisationService = new OrganisationService();
-                organisationService.AddType("user", data.ID, con);
+                organisationService.AddType("user", userID, con);
                 cmd.Dispose();
                 return (Strings.SuccessUpdateUser, data, HttpStatusCode.OK);
             }
