@@ -150,7 +150,7 @@ namespace ManagementLib
                 Console.WriteLine("invalid sql command");
                 com.Dispose();
                 con.Close();
-                return APIResponse.GetAPIResponse("Error creating database", null, HttpStatusCode.InternalServerError);
+                return APIResponse.GetAPIResponse(Strings.ErrorDBCreation, null, HttpStatusCode.InternalServerError);
             }
             try
             {

@@ -153,7 +153,7 @@ namespace ManagementLib
                 dbData.Username == Globals.DBInfo.Username)
             {
                 return APIResponse.GetAPIResponse(
-                    "Provided data hasn't changed, no updates were made", null, HttpStatusCode.BadRequest);
+                    Strings.WarningNoChanges, null, HttpStatusCode.BadRequest);
             }
 
             bool conectionWithCreds = true;
@@ -174,11 +174,11 @@ namespace ManagementLib
                 if (dbData.Type == "MySQL")
                 {
                     return APIResponse.GetAPIResponse(
-                        "Unable to establish a connection with the new credentials, please check servername, port, username and password.",
+                        Strings.InvalidDBConnectionCredentialsMYSQL,
                         null, HttpStatusCode.BadRequest);
                 }
                 return APIResponse.GetAPIResponse(
-                    "Unable to establish a connection with the new credentials, please check servername, username and password.",
+                    Strings.InvalidDBConnectionCredentialsMSSQL,
                     null, HttpStatusCode.BadRequest);
             }
 
@@ -187,11 +187,11 @@ namespace ManagementLib
                 if (dbData.Type == "MySQL")
                 {
                     return APIResponse.GetAPIResponse(
-                        "Unable to establish a connection with the new credentials, please check servername, port, username and password.",
+                        Strings.InvalidDBConnectionCredentialsMYSQL,
                         null, HttpStatusCode.BadRequest);
                 }
                 return APIResponse.GetAPIResponse(
-                    "Unable to establish a connection with the new credentials, please check servername, username and password.",
+                    Strings.InvalidDBConnectionCredentialsMSSQL,
                     null, HttpStatusCode.BadRequest);
             }
 
@@ -209,14 +209,14 @@ namespace ManagementLib
             {
                 adm.Dispose();
                 return APIResponse.GetAPIResponse(
-                    "Unable to connect to the updated database, please verify that the updated database exists in the server.",
+                    Strings.InvalidDBConnection,
                     null, HttpStatusCode.BadRequest);
             }
 
             if (!conectionWithCreds)
             {
                 return APIResponse.GetAPIResponse(
-                    "Unable to connect to the updated database, please verify that the updated database exists in the server.",
+                    Strings.InvalidDBConnection,
                     null, HttpStatusCode.BadRequest);
             }
 

@@ -170,7 +170,7 @@ namespace ManagementAPI.Controller
         [HttpGet, Route("api/general/logout")]
         public HttpResponseMessage Logout()
         {
-            return Request.CreateResponse(HttpStatusCode.OK, APIResponse.GetAPIResponse("Logout successful", null, HttpStatusCode.OK));
+            return Request.CreateResponse(HttpStatusCode.OK, APIResponse.GetAPIResponse(Strings.Logout, null, HttpStatusCode.OK));
         }
         #endregion
         #endregion

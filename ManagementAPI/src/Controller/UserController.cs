@@ -142,7 +142,7 @@ namespace ManagementAPI.Controller
         public HttpResponseMessage IsSystemRole()
         {
             if ((from c in ((ClaimsIdentity)User.Identity).Claims
-                 where c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role"
+                 where c.Type == ClaimTypes.Role
                  select c.Value).ToList().Contains("sys-admin"))
             {
                 return Request.CreateResponse(HttpStatusCode.OK, true);

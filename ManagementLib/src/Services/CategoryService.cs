@@ -529,7 +529,7 @@ namespace ManagementLib.Services
                 if(!Globals.IsCategoryEmpty(dbCon, categoryID, "cat")) // Check if there are any documents inside the category
                 {
                     dbCon.Close();
-                    return ("Error while trying to permanently delete the category. There are still documents assigned to this category!", null, HttpStatusCode.BadRequest);
+                    return (Strings.ErrorDocsInCategory, null, HttpStatusCode.BadRequest);
                 }
 
                 // Role links are removed from the configuration database first, then the group and
