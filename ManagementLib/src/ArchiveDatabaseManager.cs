@@ -31,8 +31,7 @@ namespace ManagementLib
             Type = database.Type;
             Name = database.Name;
             UserName = database.Username;
-            string cred = database.Password;
-            Password = EncodingHandler.DatabaseB64Decode(cred);
+            Password = EncodingHandler.DatabaseB64Decode(database.Password);
         }
 
         public ArchiveDatabaseManager()
@@ -45,8 +44,7 @@ namespace ManagementLib
             Type = database.Type;
             Name = database.Name;
             UserName = database.Username;
-            string cred = database.Password;
-            Password = EncodingHandler.DatabaseB64Decode(cred);
+            Password = EncodingHandler.DatabaseB64Decode(database.Password);
         }
 
         public IDbConnection EstablishCreateConnection()

@@ -21,7 +21,6 @@ namespace ManagementLib
             List<Database> result = new List<Database>();
             SqliteConnection con = _connector.EstablishConnection();
             SqliteCommand com = con.CreateCommand();
-            _ = Queries.SelectDBList;
             if (databaseID == "" && organisationID == "" && !defaultDB)
             {
                 com.CommandText = Queries.SelectDBList;
@@ -72,18 +71,16 @@ namespace ManagementLib
         public string SaveDBCredentials(Database dbData)
         {
             SqliteConnection con = _connector.EstablishConnection();
-            SqliteCommand com;
-            string xquery = Queries.InsertCredentials;
 
             dbData.ID = Guid.NewGuid().ToString();
             dbData.Password = EncodingHandler.Base64Encode(
                 EncodingHandler.Base64Encode(dbData.Password));
 
-            com = con.CreateCommand();
-            com.CommandText = xquery;
+            SqliteCommand com = con.CreateCommand();
+            com.CommandText = Queries.InsertCredentials;
             try
             {
-                com.Parameters.AddWithValue("@DatabaseID", dbData.ID.ToString());
+                com.Parameters.AddWithValue("@DatabaseID", dbData.ID);
                 com.Parameters.AddWithValue("@DBName", dbData.Name);
                 if (dbData.Type == "MySQL")
                 {
@@ -220,10 +217,9 @@ namespace ManagementLib
                     null, HttpStatusCode.BadRequest);
             }
 
-            string xquery = Queries.UpdateDB;
             SqliteConnection con2 = _connector.EstablishConnection();
             SqliteCommand com = con2.CreateCommand();
-            com.CommandText = xquery;
+            com.CommandText = Queries.UpdateDB;
             try
             {
                 com.Parameters.AddWithValue("@DBName", dbData.Name);

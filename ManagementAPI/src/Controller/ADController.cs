@@ -17,7 +17,7 @@ namespace ManagementAPI.Controller
         [Authorize(Roles = "sys-admin")]
         [HttpPost]
         [Route(template: "api/ldap")]
-        public System.Net.Http.HttpResponseMessage GetLdapPath([FromBody] LDAPModel ldapAccess)
+        public HttpResponseMessage GetLdapPath([FromBody] LDAPModel ldapAccess)
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",
@@ -49,7 +49,7 @@ namespace ManagementAPI.Controller
         [Authorize(Roles = "sys-admin")]
         [HttpGet]
         [Route(template: "api/ldap/sync")]
-        public System.Net.Http.HttpResponseMessage SyncLdap()
+        public HttpResponseMessage SyncLdap()
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",
@@ -81,7 +81,7 @@ namespace ManagementAPI.Controller
         [Authorize(Roles = "sys-admin")]
         [HttpPost]
         [Route(template: "api/ldap/user")]
-        public System.Net.Http.HttpResponseMessage SetLdapUser([FromBody] LDAPModel ldapAccess)
+        public HttpResponseMessage SetLdapUser([FromBody] LDAPModel ldapAccess)
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",

@@ -18,7 +18,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpGet]
         [Route(template: "api/attribute")]
-        public System.Net.Http.HttpResponseMessage GetAttributes(string deleted = "false")
+        public HttpResponseMessage GetAttributes(string deleted = "false")
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",
@@ -50,7 +50,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpGet]
         [Route(template: "api/attribute/category/{categoryID}")]
-        public System.Net.Http.HttpResponseMessage GetAttributesByCategoryID(string categoryID, string deleted = "false")
+        public HttpResponseMessage GetAttributesByCategoryID(string categoryID, string deleted = "false")
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",
@@ -82,7 +82,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpGet]
         [Route(template: "api/attribute/{attributeID}")]
-        public System.Net.Http.HttpResponseMessage GetAttributeByID(string attributeID, string deleted = "false")
+        public HttpResponseMessage GetAttributeByID(string attributeID, string deleted = "false")
         {
             (bool isValid, string message) = Globals.ValidateLicenseRequest(
                 action: "Version",
@@ -114,7 +114,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpPost]
         [Route(template: "api/attribute")]
-        public System.Net.Http.HttpResponseMessage AddAttribute([FromBody] AttributeModel attributeData)
+        public HttpResponseMessage AddAttribute([FromBody] AttributeModel attributeData)
         {
             if (attributeData == null)
             {
@@ -162,7 +162,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpPatch]
         [Route(template: "api/attribute/{attributeId}")]
-        public System.Net.Http.HttpResponseMessage UpdateAttribute(string attributeId,
+        public HttpResponseMessage UpdateAttribute(string attributeId,
             [FromBody] AttributeModel attributeData)
         {
             ClaimsIdentity identity = (ClaimsIdentity) User.Identity;
@@ -200,7 +200,7 @@ namespace ManagementAPI.Controller
         [Authorize]
         [HttpDelete]
         [Route(template: "api/attribute/{attributeId}")]
-        public System.Net.Http.HttpResponseMessage DeleteAttribute(string attributeId)
+        public HttpResponseMessage DeleteAttribute(string attributeId)
         {
             string userId = ((ClaimsIdentity) User.Identity).FindFirst("ID").Value;
            

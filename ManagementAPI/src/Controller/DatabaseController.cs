@@ -4,7 +4,6 @@ using ManagementLib.Models;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
-using System.Security.Claims;
 using System.Web.Http;
 
 
@@ -35,8 +34,6 @@ namespace ManagementAPI.Controller
         [HttpGet]
         public HttpResponseMessage GetDatabases()
         {
-            var userClaims = User.Identity as ClaimsIdentity;
-            string userid = userClaims.FindFirst("ID").Value;
             var content = (List<Database>)new ConfigDatabaseManager().GetDatabase("", "", false, true).Content;
             if (content == null)
             {

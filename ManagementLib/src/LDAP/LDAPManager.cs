@@ -51,7 +51,7 @@ namespace ManagementLib.LDAP
                 // throw.
                 return new DirectorySearcher("")
                 {
-                    Filter = string.Format("(objectClass=*)")
+                    Filter = "(objectClass=*)"
                 }.FindOne().GetDirectoryEntry();
             }
             else

@@ -15,7 +15,7 @@ namespace ManagementLib.LDAP
         public string Type;
         public string EMail;
         public string LDAPPath;
-        public List<TreeItem> Children = new System.Collections.Generic.List<TreeItem>();
+        public List<TreeItem> Children = new List<TreeItem>();
         
         
 
@@ -58,7 +58,7 @@ namespace ManagementLib.LDAP
             // For an RDN such as "CN=Smith" this yields "Smith". An RDN whose value itself
             // contains '=' is cut at the second '=', and an RDN without '=' throws
             // IndexOutOfRangeException.
-            return directoryEntry.Name.Split(new Char[] { '=' })[1];
+            return directoryEntry.Name.Split('=')[1];
 
 
         }
@@ -88,7 +88,7 @@ namespace ManagementLib.LDAP
             // A multi-valued objectClass comes back as object[], and its last value is taken as
             // the type, e.g. "user" from [top, person, organizationalPerson, user]. A
             // single-valued attribute is not an array, so this cast throws InvalidCastException.
-            object[] res = ((object[])directoryEntry.Properties["objectClass"].Value);
+            object[] res = (object[])directoryEntry.Properties["objectClass"].Value;
             if (res != null && res.Length != 0)
             {
 

@@ -197,14 +197,14 @@ namespace ManagementLib.Services
 
                 foreach (Principal adGroup in groupSearcher.FindAll())
                 {
-                    DirectoryEntry groupDirectoryEntry = (adGroup.GetUnderlyingObject() as DirectoryEntry);
+                    DirectoryEntry groupDirectoryEntry = adGroup.GetUnderlyingObject() as DirectoryEntry;
 
                     GroupPrincipal groupPrincipal = GroupPrincipal.FindByIdentity(context, groupDirectoryEntry.Properties["sAMAccountName"].Value.ToString());
                     if (groupPrincipal != null)
                     {
                         foreach (Principal adUser in groupPrincipal.GetMembers())
                         {
-                            DirectoryEntry directoryEntry = (adUser.GetUnderlyingObject() as DirectoryEntry);
+                            DirectoryEntry directoryEntry = adUser.GetUnderlyingObject() as DirectoryEntry;
 
                             FilteredADEntries.Add(ExtractUserInformationFromAD(directoryEntry, TemplateEntry));
                         }
@@ -213,7 +213,7 @@ namespace ManagementLib.Services
             }
             catch (Exception ex)
             {
-                Globals.ADErrors.Add(Strings.ErrorResolvingPath + TemplateEntry.LDAPPath.ToString());
+                Globals.ADErrors.Add(Strings.ErrorResolvingPath + TemplateEntry.LDAPPath);
                 Console.WriteLine(ex.ToString());
                 FilteredADEntries = new List<ADEntry>();
             }
@@ -222,7 +222,7 @@ namespace ManagementLib.Services
 
         public bool ValidatesAMAccountName(string LDAPPath, string loginName)
         {
-            return GetDirectoryEntry(LDAPPath).Properties["sAMAccountName"].Value.ToString().ToLower() == loginName ? true : false;
+            return GetDirectoryEntry(LDAPPath).Properties["sAMAccountName"].Value.ToString().ToLower() == loginName;
         }
 
         public LDAPModel GetSyncUser()

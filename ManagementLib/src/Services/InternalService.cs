@@ -32,7 +32,7 @@ namespace ManagementLib.Services
 
                 try
                 {
-                    byte[] logo = Convert.FromBase64String(data.FileData.ToString());
+                    byte[] logo = Convert.FromBase64String(data.FileData);
                     //2. Delete current file in folder
                     string folderPath = "web/html/assets/img/custom";
                     if (!Directory.Exists(folderPath))

@@ -23,7 +23,6 @@ namespace ManagementLib.Services
         {
             List<OrganisationModel> list = new List<OrganisationModel>();
             ConfigDatabaseConnector cD = new ConfigDatabaseConnector();
-            ConfigDatabaseManager cM = new ConfigDatabaseManager();
             SqliteConnection connection = cD.EstablishConnection();
             SqliteCommand command = connection.CreateCommand();
             if (organisationID == "")

@@ -349,8 +349,8 @@ namespace ManagementLib.Services
                 }
                 cmd.Dispose();
                 user.RoleIDs = roleIDs.ToArray();
-                user.CategoryIDs = categories.Distinct().ToList().ToArray();
-                user.PermissionIDs = permissions.Distinct().ToList().ToArray();
+                user.CategoryIDs = categories.Distinct().ToArray();
+                user.PermissionIDs = permissions.Distinct().ToArray();
                 return user;
             }
             catch (Exception ex)
