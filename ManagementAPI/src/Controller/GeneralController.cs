@@ -107,7 +107,7 @@ namespace ManagementAPI.Controller
         /// <returns>The state of the operation</returns>
         [Authorize]
         [HttpDelete, Route("api/general/Logo")]
-        public HttpResponseMessage UploadLogo()
+        public HttpResponseMessage DeleteLogo()
         {
             (bool validLicense, string resp) = Globals.ValidateLicenseRequest("Version", "", -1);
             if (!validLicense)

@@ -86,7 +86,7 @@ namespace ManagementAPI.Controller
         /// <returns>Update a template to database. </returns>
         [Authorize]
         [HttpPatch, Route("api/documentlinks")]
-        public HttpResponseMessage UpdateDLTempalte([FromBody]LDTemplate config)
+        public HttpResponseMessage UpdateDLTemplate([FromBody]LDTemplate config)
         {
             (bool validLicense, string resp) = Globals.ValidateLicenseRequest("Version", "", -1);
             if (!validLicense)

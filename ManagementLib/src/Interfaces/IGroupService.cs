@@ -14,6 +14,6 @@ namespace ManagementLib.Interfaces
         (string Message, object ResultData, HttpStatusCode Code) Add(GroupModel data);
         (string Message, object ResultData, HttpStatusCode Code) Update(string groupID, GroupModel data);
         (string Message, object ResultData, HttpStatusCode Code) Delete(string groupID);
-        (bool Success, List<string> param) ValidateGroupData(GroupModel data);
+        (bool Invalid, List<string> NotValid) ValidateGroupData(GroupModel data);
     }
 }

@@ -108,7 +108,7 @@ namespace ManagementLib.Services
 
             //1. Validate input data
             var vResult = ValidateGroupData(data);
-            if (vResult.Success)
+            if (vResult.Invalid)
             {
                 //Validation failed
                 return (Message: Strings.InvalidGroupInput, ResultData: vResult, Code: HttpStatusCode.BadRequest);
@@ -168,7 +168,7 @@ namespace ManagementLib.Services
             var vResult = ValidateGroupData(data);
             if (Validation.ValidateGuid(groupID))
             {
-                if (vResult.Success)
+                if (vResult.Invalid)
                 {
                     //1.1 Input invalid
                     return (Message: Strings.InvalidGroupInput, ResultData: vResult, Code: HttpStatusCode.BadRequest);
@@ -288,7 +288,7 @@ namespace ManagementLib.Services
         ///This method is responsible for checking whether the input is valid or not.<br />
         /// <b>Forwarded Data: model of type <b>GroupModel</b></b><br />
         /// Result: a response from type <b>bool</b><br />
-        public (bool Success, List<string> param) ValidateGroupData(GroupModel data)
+        public (bool Invalid, List<string> NotValid) ValidateGroupData(GroupModel data)
         {
             List<string> invalidParam = new List<string>();
             if (!Validation.ValidateName(data.Name))
@@ -303,11 +303,11 @@ namespace ManagementLib.Services
 
             if (invalidParam.Any())
             {
-                return (Success: true, param: invalidParam);
+                return (Invalid: true, NotValid: invalidParam);
             }
             else
             {
-                return (Success: false, param: null);
+                return (Invalid: false, NotValid: null);
             }
         }
     }

@@ -133,7 +133,7 @@ namespace ManagementLib.Services
         /// </summary>
         public (string, object, HttpStatusCode) GetDatabase(string organisationID, bool onlyIDs = false)
         {
-            Database manager = new Database();
+            Database database = new Database();
             ConfigDatabaseConnector cD = new ConfigDatabaseConnector();
             SqliteConnection connection = cD.EstablishConnection();
             SqliteCommand command = connection.CreateCommand();
@@ -147,17 +147,17 @@ namespace ManagementLib.Services
                 {
                     if (onlyIDs)
                     {
-                        manager = new Database(readerInfo, true, true);
+                        database = new Database(readerInfo, true, true);
                     }
                     else
                     {
-                        manager = new Database(readerInfo, false, false);
+                        database = new Database(readerInfo, false, false);
                     }
                 }
                 readerInfo.Close();
                 command.Dispose();
                 connection.Close();
-                return (Strings.SuccessOrganisationDatabase, manager, HttpStatusCode.OK);
+                return (Strings.SuccessOrganisationDatabase, database, HttpStatusCode.OK);
             }
             catch (Exception e)
             {

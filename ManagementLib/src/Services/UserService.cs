@@ -81,12 +81,12 @@ namespace ManagementLib.Services
 
         public (string, object, HttpStatusCode) GetGroups(string userID)
         {
-            return GetType("groups", userID);
+            return GetGroupsOrRoles("groups", userID);
         }
 
         public (string, object, HttpStatusCode) GetRoles(string userID)
         {
-            return GetType("roles", userID);
+            return GetGroupsOrRoles("roles", userID);
         }
 
         public (string, object, HttpStatusCode) GetPermissions(string userID)
@@ -615,7 +615,7 @@ namespace ManagementLib.Services
             }
         }
 
-        private (string, object, HttpStatusCode) GetType(string type, string userID)
+        private (string, object, HttpStatusCode) GetGroupsOrRoles(string type, string userID)
         {
             List<GroupModel> groups = new List<GroupModel>();
             List<RoleModel> roles = new List<RoleModel>();
