@@ -14,7 +14,7 @@ using Xunit;
 namespace ManagementAPI.Tests
 {
     /// <summary>
-    /// Jobs called over HTTP on the started program, and the licensed ones at the service the
+    /// Endpoints called over HTTP on the started program, and the licensed ones at the service the
     /// controller calls after the licence check.
     /// </summary>
     public class ApiTests

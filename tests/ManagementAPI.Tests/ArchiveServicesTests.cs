@@ -10,7 +10,7 @@ using Xunit;
 namespace ManagementAPI.Tests
 {
     /// <summary>
-    /// Archive jobs behind the licence check, called at the services as the controllers call them.
+    /// Archive endpoints behind the licence check, called at the services as the controllers call them.
     /// </summary>
     public class ArchiveServicesTests
     {

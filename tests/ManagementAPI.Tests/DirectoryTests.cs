@@ -12,7 +12,7 @@ namespace ManagementAPI.Tests
 {
     /// <summary>
     /// Browsing, the sync account, the user sync and the directory login, against the directory
-    /// the setup starts; the licensed jobs are called as ADController calls them after the check.
+    /// the setup starts; the licensed endpoints are called as ADController calls them after the check.
     /// </summary>
     public class DirectoryTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace ManagementAPI.Tests
 {
     /// <summary>
-    /// The rules that Globals and EncodingHandler carry for every job.
+    /// The rules that Globals and EncodingHandler carry for every endpoint.
     /// </summary>
     public class GlobalsTests
     {
