@@ -228,10 +228,10 @@ namespace ManagementLib
         public static bool ValidateDatatype(string input)
         {
             bool condition = false;
-            string[] AcceptedIDs = { "string", "int", "double", "datetime", "bool", "nummer", "dezimalzahl", "datum", "date", "float", "memo", "list", "multivalue" };
+            string[] AcceptedTypes = { "string", "int", "double", "datetime", "bool", "nummer", "dezimalzahl", "datum", "date", "float", "memo", "list", "multivalue" };
             if (ValidateString(input))
             {
-                condition = AcceptedIDs.Contains(input.ToLower());
+                condition = AcceptedTypes.Contains(input.ToLower());
             }
             return condition;
         }

@@ -281,7 +281,7 @@ namespace ManagementLib.Services
             return (Result, null, HttpStatusCode.InternalServerError);
         }
 
-        public (string Message, object Data, HttpStatusCode Code) Copy(string categoryGroupID, Models.CopyCategoryModel data, string userID)
+        public (string Message, object Data, HttpStatusCode Code) Copy(string categoryGroupID, CopyCategoryModel data, string userID)
         {
             // Fetches the source category and its attributes first. An unknown or deleted ID
             // is not found, and nothing is copied.
